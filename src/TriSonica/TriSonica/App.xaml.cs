@@ -1,0 +1,6 @@
+namespace Trisonica
+{
+    public partial class App : System.Windows.Application
+    {
+    }
+}

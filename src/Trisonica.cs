@@ -1,0 +1,265 @@
+namespace Trisonica
+{
+    using System.Drawing;
+    using System.Security.Cryptography;
+    using System.Windows;
+    using System.ComponentModel;
+    using System.IO;
+    using System.IO.Ports;
+    using System.Threading;
+    using System.Windows.Controls;
+    using System.Windows.Media;
+    using System.Windows.Forms;
+    using Rebex.TerminalEmulation;
+    using Newtonsoft.Json;
+
+    /// <summary>
+    /// Interaction logic for MainWindow.xaml
+    /// </summary>
+    public partial class MainWindow : System.Windows.Window
+    {
+        public int JSON_Level;
+        JSONCmdResponse JSON_TestResult;
+
+        TerminalControl terminalControl;
+        string received_data;
+
+        private const int SonicProcessedDataSize = 512;
+        private string CalibrationTemp;
+        private string CalibrationHumidity;
+        private string CalibrationSerialNumber;
+
+        public structSonicData SonicData = new structSonicData();
+        #region Variables
+
+        const int MaxPlotLength = 600;
+
+        const int NumberOfSonicChannels = 8;
+        const int SonicRawDataSize = 380;
+
+        bool CommandInProcess = false;
+        bool CalibrationInProgress = false;
+
+        FileStream LogFileStream;
+        System.Windows.Media.Brush LogButtonDefaultBrush;
+
+
+        TriSonicaUserModeEnum TriSonicaUserMode;
+
+        SerialPort serialPort;
+        SynchronizationContext uiContext;
+
+        #endregion
+
+        #region TriSonicaCalibrate Thread Control
+
+        private void TriSonicaCalibrate_DoWork(object sender, System.ComponentModel.DoWorkEventArgs e)
+        {
+            int WaitTime;
+
+            TriSonicaCalibrateBackgroundWorker = sender as BackgroundWorker;
+
+            TriSonicaCalibrateBackgroundWorker.ReportProgress(0, "Starting Calibration");
+            Thread.Sleep(1000);
+
+            object[] dataArray = e.Argument as object[];
+
+            double temperature; double.TryParse(dataArray[0].ToString(), out temperature);
+            double humidity; double.TryParse(dataArray[1].ToString(), out humidity);
+
+            WaitTime = 1100;
+            if (TriSonicaVersion >= 1.5)
+                WaitTime = 3100;
+
+            SendCalibrateCommand(temperature, humidity);
+
+            TriSonicaCalibrateBackgroundWorker.ReportProgress(10, "Calibrating - 10%");
+            Thread.Sleep(WaitTime);
+            TriSonicaCalibrateBackgroundWorker.ReportProgress(20, "Calibrating - 20%");
+            Thread.Sleep(WaitTime);
+            TriSonicaCalibrateBackgroundWorker.ReportProgress(30, "Calibrating - 30%");
+            Thread.Sleep(WaitTime);
+            TriSonicaCalibrateBackgroundWorker.ReportProgress(40, "Calibrating - 40%");
+            Thread.Sleep(WaitTime);
+            TriSonicaCalibrateBackgroundWorker.ReportProgress(50, "Calibrating - 50%");
+            Thread.Sleep(WaitTime);
+            TriSonicaCalibrateBackgroundWorker.ReportProgress(60, "Calibrating - 60%");
+            Thread.Sleep(WaitTime);
+            TriSonicaCalibrateBackgroundWorker.ReportProgress(70, "Calibrating - 70%");
+            Thread.Sleep(WaitTime);
+            TriSonicaCalibrateBackgroundWorker.ReportProgress(80, "Calibrating - 80%");
+            Thread.Sleep(WaitTime);
+            TriSonicaCalibrateBackgroundWorker.ReportProgress(90, "Calibrating - 90%");
+            Thread.Sleep(WaitTime);
+            TriSonicaCalibrateBackgroundWorker.ReportProgress(100, "Calibrating - 100%");
+            Thread.Sleep(WaitTime);
+
+            while (CalibrationInProgress) { }
+
+            TriSonicaCalibrateBackgroundWorker.ReportProgress(100, "Calibration Complete");
+            Thread.Sleep(1000);
+        }
+
+        private void TriSonicaCalibrate_ProgressChanged(object sender, System.ComponentModel.ProgressChangedEventArgs e)
+        {
+            progressBarCalibrate.Value = e.ProgressPercentage;
+            labelProgressCalibrate.Content = e.UserState.ToString();
+        }
+
+        private void TriSonicaCalibrate_RunWorkerCompleted(object sender, System.ComponentModel.RunWorkerCompletedEventArgs e)
+        {
+            UpdateSettings();
+
+            progressBarCalibrate.IsEnabled = false;
+            progressBarCalibrate.Visibility = System.Windows.Visibility.Hidden;
+            labelProgressCalibrate.Visibility = System.Windows.Visibility.Hidden;
+        }
+
+        public struct CalibrationDataStruct
+        {
+            public double T;
+            public double RH;
+        }
+
+        void TriSonicaCalibrate(double Temp, double RH)
+        {
+            CalibrationDataStruct calibrateData;
+
+            calibrateData.T = Temp;
+            calibrateData.RH = RH;
+
+            progressBarCalibrate.IsEnabled = true;
+            progressBarCalibrate.Visibility = System.Windows.Visibility.Visible;
+            labelProgressCalibrate.Visibility = System.Windows.Visibility.Visible;
+
+            var thread = new BackgroundWorker();
+            thread.WorkerReportsProgress = true;
+            thread.DoWork += TriSonicaCalibrate_DoWork;
+            thread.ProgressChanged += TriSonicaCalibrate_ProgressChanged;
+            thread.RunWorkerCompleted += TriSonicaCalibrate_RunWorkerCompleted;
+            thread.RunWorkerAsync(new object[] { Temp, RH });
+        }
+
+
+        #endregion
+
+        private void buttonBrowseUpdateFileName_Click(object sender, RoutedEventArgs e)
+        {
+            OpenFileDialog openFileDialog = new OpenFileDialog();
+            openFileDialog.DefaultExt = ".bin";
+            openFileDialog.Filter = "BIN Files (*.bin)|*.bin";
+
+            System.Windows.Forms.DialogResult result = openFileDialog.ShowDialog();
+            if (result == System.Windows.Forms.DialogResult.OK)
+            {
+                textBoxUpdateFile.Text = openFileDialog.FileName;
+            }
+        }
+
+        #region TriSonicaFileUpdate Thread Control
+
+        private void TriSonicaFileUpdate_DoWork(object sender, System.ComponentModel.DoWorkEventArgs e)
+        {
+            TransferError = false;
+            TriSonicaBackgroundWorker = sender as BackgroundWorker;
+
+            DisableTerminalAutomaticProcessing();
+
+            SendCtrlC();
+            System.Threading.Thread.Sleep(250);
+
+            int temporaryTimeout = terminalControl.Scripting.Timeout;
+            terminalControl.Scripting.Timeout = 30000;
+            terminalControl.Scripting.Send("programupdate YES\r");
+            terminalControl.Scripting.ReadUntil("abort)\r\n");
+
+            System.Threading.Thread.Sleep(250);
+
+            terminalControl.Transfers.BlockSize = FileTransferBlockSize.Size1024;
+
+            TriSonicaBackgroundWorker.ReportProgress(0, "Beginning Transfer");
+            using (var fileSender = terminalControl.Transfers.StartSender())
+            {
+                try
+                {
+                    fileSender.Send(e.Argument.ToString());
+                }
+                catch (Rebex.TerminalEmulation.TerminalException terminalException)
+                {
+                    TransferError = true;
+                    switch (terminalException.Status)
+                    {
+                        case TerminalExceptionStatus.OperationFailure:
+                            TriSonicaBackgroundWorker.ReportProgress(-1, "Operation Failure");
+                            break;
+                        case TerminalExceptionStatus.ProcessingError:
+                            TriSonicaBackgroundWorker.ReportProgress(-2, "Processing Error");
+                            break;
+                        case TerminalExceptionStatus.ReceivingError:
+                            TriSonicaBackgroundWorker.ReportProgress(-3, "Receiving Error");
+                            break;
+                        case TerminalExceptionStatus.Timeout:
+                            TriSonicaBackgroundWorker.ReportProgress(-4, "Timeout");
+                            break;
+                        case TerminalExceptionStatus.UnclassifiableError:
+                            TriSonicaBackgroundWorker.ReportProgress(-5, "UnclassifiableError");
+                            break;
+                        default:
+                            TriSonicaBackgroundWorker.ReportProgress(-6, "Unknown Error");
+                            break;
+                    }
+                    terminalControl.Scripting.Send("aaa");
+                }
+                try
+                {
+                    fileSender.Finish();
+                }
+                catch (Rebex.TerminalEmulation.TerminalException terminalException)
+                {
+                    TransferError = true;
+                    switch (terminalException.Status)
+                    {
+                        case TerminalExceptionStatus.OperationFailure:
+                            TriSonicaBackgroundWorker.ReportProgress(-1, "Finished : Operation Failure");
+                            break;
+                        case TerminalExceptionStatus.ProcessingError:
+                            TriSonicaBackgroundWorker.ReportProgress(-2, "Finished : Processing Error");
+                            break;
+                        case TerminalExceptionStatus.ReceivingError:
+                            TriSonicaBackgroundWorker.ReportProgress(-3, "Finished : Receiving Error");
+                            break;
+                        case TerminalExceptionStatus.Timeout:
+                            TriSonicaBackgroundWorker.ReportProgress(-4, "Finished : Timeout");
+                            break;
+                        case TerminalExceptionStatus.UnclassifiableError:
+                            TriSonicaBackgroundWorker.ReportProgress(-5, "Finished : UnclassifiableError");
+                            break;
+                        default:
+                            TriSonicaBackgroundWorker.ReportProgress(-6, "Finished : Unknown Error");
+                            break;
+                    }
+                }
+            }
+            if (TransferError == false)
+            {
+                System.Threading.Thread.Sleep(500);
+                TriSonicaBackgroundWorker.ReportProgress(100, "Updating Parameters");
+            }
+
+            EnableTerminalAutomaticProcessing();
+            terminalControl.Scripting.Timeout = temporaryTimeout;
+
+            System.Threading.Thread.Sleep(500);
+        }
+
+        private void TriSonicaFileUpdate_ProgressChanged(object sender, System.ComponentModel.ProgressChangedEventArgs e)
+        {
+            progressBarProgramUpdate.Value = e.ProgressPercentage;
+            labelProgressUpdateFile.Content = e.UserState.ToString();
+        }
+
+
+
+        #endregion
+    }
+}
