@@ -1,7 +1,5 @@
 using System;
 using System.Windows;
-using Rebex.Terminal;
-using Rebex.Terminal.Transport;
 using System.Windows.Input;
 using System.Threading;
 using System.Windows.Controls;
@@ -13,7 +11,6 @@ using System.IO;
 using Newtonsoft.Json.Converters;
 using System.Windows.Threading;
 using System.Windows.Forms;
-using Rebex.IO.Ports;
 
 using System.Windows.Forms.DataVisualization.Charting;
 

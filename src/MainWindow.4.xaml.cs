@@ -5,8 +5,6 @@ using System.Windows;
 using System.IO.Ports;
 using System.Windows.Threading;
 using Rebex.TerminalEmulation;
-using Rebex;
-using Rebex.IO.Serial;
 using System.Windows.Controls;
 using System.Text.RegularExpressions;
 using System.Security.Cryptography.X509Certificates;
@@ -31,19 +29,6 @@ namespace Trisonica
         private Double[][] SonicFilteredData = new Double[8][];
         private Double[][] SonicEnvelopeData = new Double[8][];
 
-        private enum CalibrationProtocolLock_Enum
-        {
-            Unlocked,
-            AwaitingKey,
-            AwaitingValidPosition,
-            AwaitingUpdateAccepted,
-            AwaitingManifolUpdate,
-            AwaitingCalibrationInProgress,
-            AwaitingCalibrationStarted,
-            AwaitingCalibrationSuccessful,
-            AwaitingCalibrationUpdatedAccepted
-        }
-
         private CalibrationProtocolLock_Enum CalibrationProtocolLock = CalibrationProtocolLock_Enum.Unlocked;
 
         public int CommandProcessingComplete = 0;
@@ -60,13 +45,6 @@ namespace Trisonica
         bool SettingCommandActive = false;
 
         private Double TriSonicaVersion = (Double)0.0;
-
-        enum OperatingModeEnum
-        { 
-            User, 
-            Engineering,
-            Factory
-        }
 
         private OperatingModeEnum OperatingMode = OperatingModeEnum.User;
 

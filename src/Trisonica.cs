@@ -115,12 +115,6 @@ namespace Trisonica
             labelProgressCalibrate.Visibility = System.Windows.Visibility.Hidden;
         }
 
-        public struct CalibrationDataStruct
-        {
-            public double T;
-            public double RH;
-        }
-
         void TriSonicaCalibrate(double Temp, double RH)
         {
             CalibrationDataStruct calibrateData;

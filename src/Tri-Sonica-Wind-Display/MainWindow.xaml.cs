@@ -1,4 +1,3 @@
-using Rebex.IO.Ports;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -1,10 +1,8 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
-using Rebex.Net;
 using System.Diagnostics;
 using System.Windows.Forms.DataVisualization.Charting;
-using Rebex.IO.Ports;
 
 namespace Trisonica
 {

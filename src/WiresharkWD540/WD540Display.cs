@@ -1,5 +1,4 @@
 using System;
-using Rebex.Terminal;
 using System.Diagnostics;
 using System.Windows.Forms.DataVisualization.Charting;
 using System.Windows.Interop;
