@@ -526,6 +526,243 @@ namespace Trisonica
             FilteredSignalChart.ChartAreas[0].RecalculateAxesScale ();
             FilteredSignalChart.ResumeLayout ();
             }
+        //==========================================================================================================================
+        public void ClearFilteredSonicData ()
+            {
+            for (int i = 0; i < 16; i++)
+                {
+                FilteredSignalChart.Series[i].Points.Clear ();
+                }
+            }
+        //==========================================================================================================================
+        // Reads the "sample v0 ... v7" lines of a {rxdata} answer into Data
+        private void ProcessSonicFilteredData (string Buffer, Double[][] Data)
+            {
+            int idx = Buffer.IndexOf ('{');
+            if (idx >= 0)
+                Buffer = Buffer.Remove (0, idx + 1);
+
+            foreach (string item in Buffer.Split (new[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries))
+                {
+                string[] datatokens = item.Split (new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                if (datatokens.Length == 9)
+                    {
+                    int samplenumber = Convert.ToInt32 (datatokens[0]);
+                    for (int i = 0; i < 8; i++)
+                        {
+                        Data[i][samplenumber] = Convert.ToDouble (datatokens[i + 1]);
+                        }
+                    }
+                }
+            }
+        //==========================================================================================================================
+        private void buttonSignalDownload_Click (object sender, System.Windows.RoutedEventArgs e)
+            {
+            ProcessSonicFilteredData (SendEscalatedCommand ("{rxdata 1}", 10000, 1000), SonicFilteredData);
+            ProcessSonicFilteredData (SendEscalatedCommand ("{rxdata 2}", 10000, 1000), SonicEnvelopeData);
+            PlotSonicFilteredData ();
+
+            buttonSignalCopy.IsEnabled = true;
+            buttonSignalSave.IsEnabled = true;
+            }
+        //==========================================================================================================================
+        private void checkBoxSignal0_Checked (object sender, System.Windows.RoutedEventArgs e)
+            {
+            FilteredSignalChart.Series[0].Enabled = true;
+            }
+        //==========================================================================================================================
+        private void checkBoxSignal0_Unchecked (object sender, System.Windows.RoutedEventArgs e)
+            {
+            FilteredSignalChart.Series[0].Enabled = false;
+            }
+        //==========================================================================================================================
+        private void checkBoxSignal1_Checked (object sender, System.Windows.RoutedEventArgs e)
+            {
+            FilteredSignalChart.Series[1].Enabled = true;
+            }
+        //==========================================================================================================================
+        private void checkBoxSignal1_Unchecked (object sender, System.Windows.RoutedEventArgs e)
+            {
+            FilteredSignalChart.Series[1].Enabled = false;
+            }
+        //==========================================================================================================================
+        private void checkBoxSignal2_Checked (object sender, System.Windows.RoutedEventArgs e)
+            {
+            FilteredSignalChart.Series[2].Enabled = true;
+            }
+        //==========================================================================================================================
+        private void checkBoxSignal2_Unchecked (object sender, System.Windows.RoutedEventArgs e)
+            {
+            FilteredSignalChart.Series[2].Enabled = false;
+            }
+        //==========================================================================================================================
+        private void checkBoxSignal3_Checked (object sender, System.Windows.RoutedEventArgs e)
+            {
+            FilteredSignalChart.Series[3].Enabled = true;
+            }
+        //==========================================================================================================================
+        private void checkBoxSignal3_Unchecked (object sender, System.Windows.RoutedEventArgs e)
+            {
+            FilteredSignalChart.Series[3].Enabled = false;
+            }
+        //==========================================================================================================================
+        private void checkBoxSignal4_Checked (object sender, System.Windows.RoutedEventArgs e)
+            {
+            FilteredSignalChart.Series[4].Enabled = true;
+            }
+        //==========================================================================================================================
+        private void checkBoxSignal4_Unchecked (object sender, System.Windows.RoutedEventArgs e)
+            {
+            FilteredSignalChart.Series[4].Enabled = false;
+            }
+        //==========================================================================================================================
+        private void checkBoxSignal5_Checked (object sender, System.Windows.RoutedEventArgs e)
+            {
+            FilteredSignalChart.Series[5].Enabled = true;
+            }
+        //==========================================================================================================================
+        private void checkBoxSignal5_Unchecked (object sender, System.Windows.RoutedEventArgs e)
+            {
+            FilteredSignalChart.Series[5].Enabled = false;
+            }
+        //==========================================================================================================================
+        private void checkBoxSignal6_Checked (object sender, System.Windows.RoutedEventArgs e)
+            {
+            FilteredSignalChart.Series[6].Enabled = true;
+            }
+        //==========================================================================================================================
+        private void checkBoxSignal6_Unchecked (object sender, System.Windows.RoutedEventArgs e)
+            {
+            FilteredSignalChart.Series[6].Enabled = false;
+            }
+        //==========================================================================================================================
+        private void checkBoxSignal7_Checked (object sender, System.Windows.RoutedEventArgs e)
+            {
+            FilteredSignalChart.Series[7].Enabled = true;
+            }
+        //==========================================================================================================================
+        private void checkBoxSignal7_Unchecked (object sender, System.Windows.RoutedEventArgs e)
+            {
+            FilteredSignalChart.Series[7].Enabled = false;
+            }
+        //==========================================================================================================================
+        private void checkBoxEnvelope0_Checked (object sender, System.Windows.RoutedEventArgs e)
+            {
+            FilteredSignalChart.Series[8].Enabled = true;
+            }
+        //==========================================================================================================================
+        private void checkBoxEnvelope0_Unchecked (object sender, System.Windows.RoutedEventArgs e)
+            {
+            FilteredSignalChart.Series[8].Enabled = false;
+            }
+        //==========================================================================================================================
+        private void checkBoxEnvelope1_Checked (object sender, System.Windows.RoutedEventArgs e)
+            {
+            FilteredSignalChart.Series[9].Enabled = true;
+            }
+        //==========================================================================================================================
+        private void checkBoxEnvelope1_Unchecked (object sender, System.Windows.RoutedEventArgs e)
+            {
+            FilteredSignalChart.Series[9].Enabled = false;
+            }
+        //==========================================================================================================================
+        private void checkBoxEnvelope2_Checked (object sender, System.Windows.RoutedEventArgs e)
+            {
+            FilteredSignalChart.Series[10].Enabled = true;
+            }
+        //==========================================================================================================================
+        private void checkBoxEnvelope2_Unchecked (object sender, System.Windows.RoutedEventArgs e)
+            {
+            FilteredSignalChart.Series[10].Enabled = false;
+            }
+        //==========================================================================================================================
+        private void checkBoxEnvelope3_Checked (object sender, System.Windows.RoutedEventArgs e)
+            {
+            FilteredSignalChart.Series[11].Enabled = true;
+            }
+        //==========================================================================================================================
+        private void checkBoxEnvelope3_Unchecked (object sender, System.Windows.RoutedEventArgs e)
+            {
+            FilteredSignalChart.Series[11].Enabled = false;
+            }
+        //==========================================================================================================================
+        private void checkBoxEnvelope4_Checked (object sender, System.Windows.RoutedEventArgs e)
+            {
+            FilteredSignalChart.Series[12].Enabled = true;
+            }
+        //==========================================================================================================================
+        private void checkBoxEnvelope4_Unchecked (object sender, System.Windows.RoutedEventArgs e)
+            {
+            FilteredSignalChart.Series[12].Enabled = false;
+            }
+        //==========================================================================================================================
+        private void checkBoxEnvelope5_Checked (object sender, System.Windows.RoutedEventArgs e)
+            {
+            FilteredSignalChart.Series[13].Enabled = true;
+            }
+        //==========================================================================================================================
+        private void checkBoxEnvelope5_Unchecked (object sender, System.Windows.RoutedEventArgs e)
+            {
+            FilteredSignalChart.Series[13].Enabled = false;
+            }
+        //==========================================================================================================================
+        private void checkBoxEnvelope6_Checked (object sender, System.Windows.RoutedEventArgs e)
+            {
+            FilteredSignalChart.Series[14].Enabled = true;
+            }
+        //==========================================================================================================================
+        private void checkBoxEnvelope6_Unchecked (object sender, System.Windows.RoutedEventArgs e)
+            {
+            FilteredSignalChart.Series[14].Enabled = false;
+            }
+        //==========================================================================================================================
+        private void checkBoxEnvelope7_Checked (object sender, System.Windows.RoutedEventArgs e)
+            {
+            FilteredSignalChart.Series[15].Enabled = true;
+            }
+        //==========================================================================================================================
+        private void checkBoxEnvelope7_Unchecked (object sender, System.Windows.RoutedEventArgs e)
+            {
+            FilteredSignalChart.Series[15].Enabled = false;
+            }
+        //==========================================================================================================================
+        // One line a sample: sample number, the 8 filtered signals, the 8 envelopes
+        private string CreateFilteredDataString ()
+            {
+            System.Text.StringBuilder buffer = new System.Text.StringBuilder ();
+            for (int i = 0; i < SonicProcessedDataSize; i++)
+                {
+                buffer.Append (i);
+                for (int j = 0; j < 8; j++)
+                    {
+                    buffer.Append ("\t").Append (SonicFilteredData[j][i]);
+                    }
+                for (int j = 0; j < 8; j++)
+                    {
+                    buffer.Append ("\t").Append (SonicEnvelopeData[j][i]);
+                    }
+                buffer.Append ("\n");
+                }
+            return buffer.ToString ();
+            }
+        //==========================================================================================================================
+        private void buttonSignalCopy_Click (object sender, System.Windows.RoutedEventArgs e)
+            {
+            Clipboard.SetDataObject (CreateFilteredDataString ());
+            }
+        //==========================================================================================================================
+        private void buttonSignalSave_Click (object sender, System.Windows.RoutedEventArgs e)
+            {
+            Microsoft.Win32.SaveFileDialog saveFileDialog = new Microsoft.Win32.SaveFileDialog ();
+            saveFileDialog.Filter = "Text Files|*.txt";
+            saveFileDialog.Title = "Save Filtered Signal Data To File";
+            saveFileDialog.OverwritePrompt = true;
+            saveFileDialog.AddExtension = true;
+            if (saveFileDialog.ShowDialog () == true)
+                {
+                System.IO.File.WriteAllText (saveFileDialog.FileName, CreateFilteredDataString ());
+                }
+            }
         #endregion
         }
     }

@@ -644,6 +644,26 @@ namespace Trisonica
             if (textBoxCalRH != null) textBoxCalRH.Text = textBoxSettingsCalRH.Text;
         }
 
+        private void textBoxCalTemp_TextChanged(object sender, TextChangedEventArgs e)
+        {
+            if (textBoxSettingsCalTemp != null) textBoxSettingsCalTemp.Text = textBoxCalTemp.Text;
+        }
+
+        private void textBoxCalRH_TextChanged(object sender, TextChangedEventArgs e)
+        {
+            if (textBoxSettingsCalRH != null) textBoxSettingsCalRH.Text = textBoxCalRH.Text;
+        }
+
+        private void textBoxCalTemp_PreviewTextInput(object sender, TextCompositionEventArgs e)
+        {
+            e.Handled = ValidFloat(e.Text);
+        }
+
+        private void textBoxCalRH_PreviewTextInput(object sender, TextCompositionEventArgs e)
+        {
+            e.Handled = ValidFloat(e.Text);
+        }
+
         private void textBoxSettingsCalTemp_PreviewTextInput(object sender, TextCompositionEventArgs e)
         {
             e.Handled = ValidFloat(e.Text);

@@ -541,6 +541,26 @@ namespace Trisonica
 
         }
 
+        // Asks for the firmware version and serial number and shows them ("" when the TriSonica does not answer)
+        public void sendVersionCommand()
+        {
+            string Version = CommandResponseValue(SendCommand("{version}"));
+            string SerialNumber = CommandResponseValue(SendCommand("{serialnumber}"));
+
+            labelSettingsFWVersion.Content = Version;
+            labelFWVersion.Content = Version;
+            labelSettingsSN.Content = SerialNumber;
+            textBoxSerialNumber.Text = SerialNumber;
+        }
+
+        // The value in a command response: what follows '=' in its first key=value line, else its first line
+        private string CommandResponseValue(string Response)
+        {
+            string[] Lines = Response.Split(new char[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries);
+            string Line = Lines.FirstOrDefault(l => l.Contains("=")) ?? Lines.FirstOrDefault() ?? "";
+            return Line.Substring(Line.IndexOf('=') + 1).Trim();
+        }
+
         public bool Test_JSON_Present()
         {
             bool JSON_Found = false;

@@ -134,6 +134,17 @@ namespace Trisonica
             thread.RunWorkerAsync(new object[] { Temp, RH });
         }
 
+        // Both Calibrate buttons (Settings and Factory tabs): the two tabs' boxes mirror each other
+        private void buttonCalibrate_Click(object sender, RoutedEventArgs e)
+        {
+            if ((textBoxSettingsCalTemp.Text.Length > 0) && (textBoxSettingsCalRH.Text.Length > 0))
+            {
+                double Temp; double.TryParse(textBoxSettingsCalTemp.Text, out Temp);
+                double RH; double.TryParse(textBoxSettingsCalRH.Text, out RH);
+                TriSonicaCalibrate(Temp, RH);
+            }
+        }
+
 
         #endregion
 

@@ -302,6 +302,185 @@ namespace Trisonica
             Debug.WriteLine("calibrate complete");
         }
 
+        #region Factory Commands Tab
+
+        // Command delay for the configure routines
+        private const int ConfigCommandDelay = 1000;
+
+        private void InitializeFactoryTab()
+        {
+            UnlockRB.IsChecked = true;
+        }
+
+        private void buttonUserMode_Click(object sender, RoutedEventArgs e)
+        {
+            SetFactoryMode(false);
+        }
+
+        private void buttonFactoryMode_Click(object sender, RoutedEventArgs e)
+        {
+            if (TriSonicaUserMode == TriSonicaUserModeEnum.DebugMode)
+                SetDebugMode(false);
+            SetFactoryMode(true);
+        }
+
+        private void buttonEngMode_Click(object sender, RoutedEventArgs e)
+        {
+            SetDebugMode(true);
+        }
+
+        private void buttonNVClear_Click(object sender, RoutedEventArgs e)
+        {
+            SendEscalatedCommand("{nvclear}");
+        }
+
+        private void buttonExit_Click(object sender, RoutedEventArgs e)
+        {
+            SendExit();
+        }
+
+        private void buttonEdgeCal_Click(object sender, RoutedEventArgs e)
+        {
+            SendEscalatedCommand("{edgecal}");
+        }
+
+        private void buttonConfigMini_Click(object sender, RoutedEventArgs e)
+        {
+            StartConfiguration("Configuring Mini", ConfigMini_DoWork);
+        }
+
+        private void buttonConfigMiniWS_Click(object sender, RoutedEventArgs e)
+        {
+            StartConfiguration("Configuring Mini Weather Station", ConfigMiniWS_DoWork);
+        }
+
+        private void buttonConfigTriSonica_Click(object sender, RoutedEventArgs e)
+        {
+            StartConfiguration("Configuring TriSonica", ConfigTriSonica_DoWork);
+        }
+
+        private void ConfigMini_DoWork(object sender, DoWorkEventArgs e)
+        {
+            BackgroundWorker worker = sender as BackgroundWorker;
+            string[] Calibration = e.Argument as string[];
+
+            MiniSetup(worker, ConfigCommandDelay);
+            worker.ReportProgress(50, "Calibrating");
+            FactoryCalibrateSonic(Calibration[0], Calibration[1], ConfigCommandDelay);
+            MiniSetupStandardFinish(worker, ConfigCommandDelay);
+        }
+
+        private void ConfigMiniWS_DoWork(object sender, DoWorkEventArgs e)
+        {
+            BackgroundWorker worker = sender as BackgroundWorker;
+            string[] Calibration = e.Argument as string[];
+
+            MiniSetup(worker, ConfigCommandDelay);
+            worker.ReportProgress(50, "Calibrating");
+            FactoryCalibrateSonic(Calibration[0], Calibration[1], ConfigCommandDelay);
+            MiniSetupWeatherStationFinish(worker, ConfigCommandDelay);
+        }
+
+        private void ConfigTriSonica_DoWork(object sender, DoWorkEventArgs e)
+        {
+            BackgroundWorker worker = sender as BackgroundWorker;
+            string[] Calibration = e.Argument as string[];
+
+            worker.ReportProgress(2, "Setting Elevated Mode");
+            SetDebugMode(true);
+            worker.ReportProgress(50, "Calibrating");
+            FactoryCalibrateSonic(Calibration[0], Calibration[1], ConfigCommandDelay);
+            MiniSetupStandardFinish(worker, ConfigCommandDelay);
+        }
+
+        // The protocol lock and the calibration values are read here, on the UI thread, for the worker
+        private void StartConfiguration(string Title, DoWorkEventHandler DoWork)
+        {
+            if (EIA_232RB.IsChecked == true) CalibrationProtocolLock = CalibrationProtocolLock_Enum.EIA_232;
+            else if (EIA_422RB.IsChecked == true) CalibrationProtocolLock = CalibrationProtocolLock_Enum.EIA_422;
+            else if (EIA_485RB.IsChecked == true) CalibrationProtocolLock = CalibrationProtocolLock_Enum.EIA_485;
+            else CalibrationProtocolLock = CalibrationProtocolLock_Enum.Unlocked;
+
+            labelProgressTitle.Content = Title;
+            labelProgressState.Content = "";
+            progressBarConfig.Value = 0;
+            labelProgressTitle.Visibility = Visibility.Visible;
+            labelProgressState.Visibility = Visibility.Visible;
+            progressBarConfig.Visibility = Visibility.Visible;
+
+            BackgroundWorker ConfigWorker = new BackgroundWorker();
+            ConfigWorker.WorkerReportsProgress = true;
+            ConfigWorker.DoWork += DoWork;
+            ConfigWorker.ProgressChanged += Config_ProgressChanged;
+            ConfigWorker.RunWorkerCompleted += Config_RunWorkerCompleted;
+            ConfigWorker.RunWorkerAsync(new string[] { textBoxCalTemp.Text, textBoxCalRH.Text });
+        }
+
+        private void Config_ProgressChanged(object sender, ProgressChangedEventArgs e)
+        {
+            progressBarConfig.Value = e.ProgressPercentage;
+            labelProgressState.Content = e.UserState.ToString();
+        }
+
+        private void Config_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
+        {
+            labelProgressTitle.Visibility = Visibility.Hidden;
+            labelProgressState.Visibility = Visibility.Hidden;
+            progressBarConfig.Visibility = Visibility.Hidden;
+
+            UpdateSettings();
+        }
+
+        private void textBoxSampleRate_TextChanged(object sender, TextChangedEventArgs e)
+        {
+            UpdateDataOutputRate();
+        }
+
+        private void textBoxAverageSize_TextChanged(object sender, TextChangedEventArgs e)
+        {
+            UpdateDataOutputRate();
+        }
+
+        // Output rate = sample rate / average size; left as it is while either box is empty or zero
+        private void UpdateDataOutputRate()
+        {
+            double SampleRate, AverageSize;
+            if (double.TryParse(textBoxSampleRate.Text, out SampleRate) && double.TryParse(textBoxAverageSize.Text, out AverageSize)
+                && (SampleRate > 0) && (AverageSize > 0))
+            {
+                textBoxDataOutputRate.Text = (SampleRate / AverageSize).ToString();
+            }
+        }
+
+        private void textBoxSampleRate_PreviewTextInput(object sender, System.Windows.Input.TextCompositionEventArgs e)
+        {
+            e.Handled = ValidUInteger(e.Text);
+        }
+
+        private void textBoxAverageSize_PreviewTextInput(object sender, System.Windows.Input.TextCompositionEventArgs e)
+        {
+            e.Handled = ValidUInteger(e.Text);
+        }
+
+        private void buttonUpdateSampleRateAverageSize_Click(object sender, RoutedEventArgs e)
+        {
+            SendEscalatedCommand("{samplerate " + textBoxSampleRate.Text + "}");
+            SendEscalatedCommand("{averagesize " + textBoxAverageSize.Text + "}");
+            UpdateSettings();
+        }
+
+        private void buttonFWSNLoad_Click(object sender, RoutedEventArgs e)
+        {
+            sendVersionCommand();
+        }
+
+        private void buttonWriteSN_Click(object sender, RoutedEventArgs e)
+        {
+            SendEscalatedCommand("{serialnumber " + textBoxSerialNumber.Text + "}");
+        }
+
+        #endregion
+
         private void textBoxGain0_TextChanged(object sender, TextChangedEventArgs e)
         {
             if (SettingCommandActive == false)

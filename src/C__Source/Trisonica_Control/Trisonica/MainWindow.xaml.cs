@@ -303,6 +303,14 @@ namespace Trisonica
             Thread.Sleep(10);
         }
 
+        // Sent straight through, with automatic processing left on, so that WriteData sees the reply and ends the calibration
+        public void SendCalibrateCommand(double Temperature, double Humidity)
+        {
+            CalibrationInProgress = true;
+            this.terminalControl.Scripting.Send("{calibrate " + Temperature.ToString() + " " + Humidity.ToString() + "}");
+            Thread.Sleep(10);
+        }
+
         public void SendResetCommand()
         {
             this.terminalControl.Scripting.Send("{systemreset}");
@@ -944,7 +952,7 @@ namespace Trisonica
                     SendCommand("{show Density}");
                 }
             }
-                SonicData.DewPoint.Present = true;
+                SonicData.AirDensity.Present = true;
         }
 
         private void checkBoxAirDensity_Unchecked(object sender, RoutedEventArgs e)
@@ -956,7 +964,7 @@ namespace Trisonica
                     SendCommand("{hide Density}");
                 }
             }
-                SonicData.DewPoint.Present = false;
+                SonicData.AirDensity.Present = false;
         }
 
         private void checkBoxLevelSensor_Checked(object sender, RoutedEventArgs e)
