@@ -18,6 +18,7 @@ namespace CircularGauge
             panel.Children.Add(valueText);
             panel.Children.Add(rangeBar);
             Content = panel;
+            Width = 120;
             CurrentValue = 0.0;
         }
 
