@@ -558,8 +558,8 @@ namespace Trisonica
         //==========================================================================================================================
         private void buttonSignalDownload_Click (object sender, System.Windows.RoutedEventArgs e)
             {
-            ProcessSonicFilteredData (SendEscalatedCommand ("{rxdata 1}", 10000, 1000), SonicFilteredData);
-            ProcessSonicFilteredData (SendEscalatedCommand ("{rxdata 2}", 10000, 1000), SonicEnvelopeData);
+            ProcessSonicFilteredData (SendEscalatedCommand ("{rxdata 1}", 10000, 10000), SonicFilteredData);
+            ProcessSonicFilteredData (SendEscalatedCommand ("{rxdata 2}", 10000, 10000), SonicEnvelopeData);
             PlotSonicFilteredData ();
 
             buttonSignalCopy.IsEnabled = true;

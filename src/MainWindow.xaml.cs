@@ -544,8 +544,8 @@ namespace Trisonica
         // Asks for the firmware version and serial number and shows them ("" when the TriSonica does not answer)
         public void sendVersionCommand()
         {
-            string Version = CommandResponseValue(SendCommand("{version}"));
-            string SerialNumber = CommandResponseValue(SendCommand("{serialnumber}"));
+            string Version = CommandResponseValue(SendCommand("{version}", 100));
+            string SerialNumber = CommandResponseValue(SendCommand("{serialnumber}", 100));
 
             labelSettingsFWVersion.Content = Version;
             labelFWVersion.Content = Version;

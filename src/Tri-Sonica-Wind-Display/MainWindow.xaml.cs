@@ -124,6 +124,7 @@ namespace Trisonica
             Thread.Sleep(2000);
 
             Debug.WriteLine("Setting debug mode");
+            TriSonicaUserMode = TriSonicaUserModeEnum.UserMode;
             SetDebugMode(true);
             Debug.WriteLine("Return to debug mode");
         }
@@ -779,7 +780,7 @@ namespace Trisonica
 
         public void GetRawSonicData()
         {                      
-            ProcessSonicRawData(SendEscalatedCommand("{rxdata 0}", 10000, 1000));
+            ProcessSonicRawData(SendEscalatedCommand("{rxdata 0}", 10000, 10000));
             PlotSonicRawData();
         }
 

@@ -303,11 +303,13 @@ namespace Trisonica
             Thread.Sleep(10);
         }
 
-        // Sent straight through, with automatic processing left on, so that WriteData sees the reply and ends the calibration
+        // Sent from the command menu, with automatic processing left on, so that WriteData sees the closing prompt and ends the calibration
         public void SendCalibrateCommand(double Temperature, double Humidity)
         {
+            SendCtrlC();
+            Thread.Sleep(250);
             CalibrationInProgress = true;
-            this.terminalControl.Scripting.Send("{calibrate " + Temperature.ToString() + " " + Humidity.ToString() + "}");
+            this.terminalControl.Scripting.Send("calibrate " + Temperature.ToString() + " " + Humidity.ToString() + "\r");
             Thread.Sleep(10);
         }
 
