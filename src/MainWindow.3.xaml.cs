@@ -697,6 +697,8 @@ namespace Trisonica
                 if (r == WinForms.DialogResult.OK)
                 {
                     OpenLogFile(f.FileName);
+                    if ((LogFileStream == null) || !LogFileStream.CanWrite)
+                        return;
                     LoggingActive = true;
                     ButtonLogData.Content = "Stop Logging Data";
                     LogButtonDefaultBrush = ButtonLogData.Background;
@@ -737,7 +739,7 @@ namespace Trisonica
 
         private void buttonShowDefault_Click(object sender, RoutedEventArgs e)
         {
-            SendCommand("{hide all}");
+            SendCommand("{show default}");
             UpdateSettings();
         }
 
@@ -944,6 +946,7 @@ namespace Trisonica
                         );
 
             SetDebugMode(false);
+            TriSonicaUserMode = SavedUserMode;
 
             Thread.Sleep(250);
         }

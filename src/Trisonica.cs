@@ -1,6 +1,7 @@
 namespace Trisonica
 {
     using System.Drawing;
+    using System.Globalization;
     using System.Security.Cryptography;
     using System.Windows;
     using System.ComponentModel;
@@ -139,9 +140,10 @@ namespace Trisonica
         {
             if ((textBoxSettingsCalTemp.Text.Length > 0) && (textBoxSettingsCalRH.Text.Length > 0))
             {
-                double Temp; double.TryParse(textBoxSettingsCalTemp.Text, out Temp);
-                double RH; double.TryParse(textBoxSettingsCalRH.Text, out RH);
-                TriSonicaCalibrate(Temp, RH);
+                double Temp; bool TempValid = double.TryParse(textBoxSettingsCalTemp.Text, NumberStyles.Float, CultureInfo.InvariantCulture, out Temp);
+                double RH; bool RHValid = double.TryParse(textBoxSettingsCalRH.Text, NumberStyles.Float, CultureInfo.InvariantCulture, out RH);
+                if (TempValid && RHValid)
+                    TriSonicaCalibrate(Temp, RH);
             }
         }
 
@@ -176,7 +178,18 @@ namespace Trisonica
             int temporaryTimeout = terminalControl.Scripting.Timeout;
             terminalControl.Scripting.Timeout = 30000;
             terminalControl.Scripting.Send("programupdate YES\r");
-            terminalControl.Scripting.ReadUntil("abort)\r\n");
+            try
+            {
+                terminalControl.Scripting.ReadUntil("abort)\r\n");
+            }
+            catch (Rebex.TerminalEmulation.TerminalException)
+            {
+                // No update prompt: not a transfer, so nothing is written after it
+                TransferError = true;
+                EnableTerminalAutomaticProcessing();
+                terminalControl.Scripting.Timeout = temporaryTimeout;
+                throw;
+            }
 
             System.Threading.Thread.Sleep(250);
 

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Diagnostics;
+using System.Globalization;
 using System.Drawing.Drawing2D;
 using System.IO;
 using System.IO.Ports;
@@ -289,10 +290,10 @@ namespace Trisonica
             Debug.WriteLine("rxgain");
 
             double tempValue;
-            double.TryParse(CalTemp, out tempValue);
+            double.TryParse(CalTemp, NumberStyles.Float, CultureInfo.InvariantCulture, out tempValue);
 
             double humidityValue;
-            double.TryParse(CalRH, out humidityValue);
+            double.TryParse(CalRH, NumberStyles.Float, CultureInfo.InvariantCulture, out humidityValue);
 
             SendCalibrateCommand(tempValue, humidityValue);
 
@@ -397,6 +398,11 @@ namespace Trisonica
         // The protocol lock and the calibration values are read here, on the UI thread, for the worker
         private void StartConfiguration(string Title, DoWorkEventHandler DoWork)
         {
+            double Value;
+            if (!double.TryParse(textBoxCalTemp.Text, NumberStyles.Float, CultureInfo.InvariantCulture, out Value)
+                || !double.TryParse(textBoxCalRH.Text, NumberStyles.Float, CultureInfo.InvariantCulture, out Value))
+                return;
+
             if (EIA_232RB.IsChecked == true) CalibrationProtocolLock = CalibrationProtocolLock_Enum.EIA_232;
             else if (EIA_422RB.IsChecked == true) CalibrationProtocolLock = CalibrationProtocolLock_Enum.EIA_422;
             else if (EIA_485RB.IsChecked == true) CalibrationProtocolLock = CalibrationProtocolLock_Enum.EIA_485;

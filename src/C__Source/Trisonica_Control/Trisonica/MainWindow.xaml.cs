@@ -5,6 +5,7 @@ namespace Trisonica
     using System;
     using System.Collections.Generic;
     using System.Diagnostics;
+    using System.Globalization;
     using System.IO;
     using System.IO.Ports;
     using System.Linq;
@@ -117,8 +118,7 @@ namespace Trisonica
 
             Debug.WriteLine("SendCommand: " + text);
 
-            // Set Receive Time out ( Keep Short as no response is valid )
-            this.terminalControl.Scripting.Timeout = 100;
+            // Receive Time out as set: 100 ms ( Keep Short as no response is valid ), or the caller's
             bool StartFound = false;
             for (i = 0; (StartFound == false) ;)
             {
@@ -133,14 +133,15 @@ namespace Trisonica
                     if (te.Status == TerminalExceptionStatus.Timeout)
                     {
                         Debug.WriteLine(text + "Command Start Timeout " + i.ToString());
-                        if ( i++ >= 10)
-                        {
-                            return ("");
-                        }
                     }
                     else
                     {
                         Debug.WriteLine(text + " Unknown Exception " + te.Message);
+                    }
+                    if ( i++ >= 10)
+                    {
+                        this.EnableTerminalAutomaticProcessing();
+                        return ("");
                     }
                 }
             }
@@ -309,7 +310,7 @@ namespace Trisonica
             SendCtrlC();
             Thread.Sleep(250);
             CalibrationInProgress = true;
-            this.terminalControl.Scripting.Send("calibrate " + Temperature.ToString() + " " + Humidity.ToString() + "\r");
+            this.terminalControl.Scripting.Send("calibrate " + Temperature.ToString(CultureInfo.InvariantCulture) + " " + Humidity.ToString(CultureInfo.InvariantCulture) + "\r");
             Thread.Sleep(10);
         }
 
