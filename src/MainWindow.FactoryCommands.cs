@@ -461,12 +461,12 @@ namespace Trisonica
 
         private void textBoxSampleRate_PreviewTextInput(object sender, System.Windows.Input.TextCompositionEventArgs e)
         {
-            e.Handled = ValidUInteger(e.Text);
+            e.Handled = InvalidUInteger(e.Text);
         }
 
         private void textBoxAverageSize_PreviewTextInput(object sender, System.Windows.Input.TextCompositionEventArgs e)
         {
-            e.Handled = ValidUInteger(e.Text);
+            e.Handled = InvalidUInteger(e.Text);
         }
 
         private void buttonUpdateSampleRateAverageSize_Click(object sender, RoutedEventArgs e)

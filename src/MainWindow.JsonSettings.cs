@@ -128,8 +128,8 @@ namespace Trisonica
         private void JSONParseDisplayParameters(string Name, string Input, CheckBox p_Enabled, CheckBox p_Tagged)
         {
             Input = "{" + Input + "}";
-            JObject issues =  JObject.Parse(Input);
-            IEnumerable < JProperty > properties = issues.Value<JObject>(Name).Properties();
+            JObject json = JObject.Parse(Input);
+            IEnumerable<JProperty> properties = json.Value<JObject>(Name).Properties();
             Dictionary<string, string> values = properties.ToDictionary
             (
                 k => k.Name,
@@ -163,8 +163,8 @@ namespace Trisonica
         private void JSONParseDisplayMode(string Input)
         {
             Input = "{" + Input + "}";
-            JObject issues = JObject.Parse(Input);
-            IEnumerable<JProperty> properties = issues.Value<JObject>("Display").Properties();
+            JObject json = JObject.Parse(Input);
+            IEnumerable<JProperty> properties = json.Value<JObject>("Display").Properties();
             Dictionary<string, string> values = properties.ToDictionary
             (
                 k => k.Name,
@@ -424,8 +424,8 @@ namespace Trisonica
         private void JSONParseProbe(string Input)
         {
             Input = "{" + Input + "}";
-            JObject issues = JObject.Parse(Input);
-            IEnumerable<JProperty> properties = issues.Value<JObject>("Probe").Properties();
+            JObject json = JObject.Parse(Input);
+            IEnumerable<JProperty> properties = json.Value<JObject>("Probe").Properties();
             Dictionary<string, string> values = properties.ToDictionary
             (
                 k => k.Name,
@@ -490,8 +490,8 @@ namespace Trisonica
             }
             else
             {
-                JObject issues = JObject.Parse(Response);
-                IEnumerable<JProperty> properties = issues.Value<JObject>("Settings").Properties();
+                JObject json = JObject.Parse(Response);
+                IEnumerable<JProperty> properties = json.Value<JObject>("Settings").Properties();
                 Dictionary<string, string> values = properties.ToDictionary
                 (
                     k => k.Name,

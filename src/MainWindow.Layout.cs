@@ -158,7 +158,7 @@ namespace Trisonica
         internal TextBox textBoxGain0, textBoxGain1, textBoxGain2, textBoxGain3, textBoxGain4, textBoxGain5, textBoxGain6, textBoxGain7;
         internal Button buttonUserMode, buttonFactoryMode, buttonEngMode, buttonNVClear, buttonExit;
         internal Button buttonConfigMini, buttonConfigMiniWS, buttonConfigTriSonica;
-        internal GroupBox groupBox;
+        internal GroupBox groupBoxSampleRate;
         internal TextBox textBoxSampleRate;
         internal Label labelSampleRate, labelSampleRateHz;
         internal TextBox textBoxAverageSize;
@@ -681,7 +681,7 @@ namespace Trisonica
                 buttonConfigMini, buttonConfigMiniWS, buttonConfigTriSonica);
 
             // Sample rate and averaging
-            groupBox = new GroupBox { Header = "Sample Rate and Averaging" };
+            groupBoxSampleRate = new GroupBox { Header = "Sample Rate and Averaging" };
             textBoxSampleRate = CreateTextBox(textBoxSampleRate_TextChanged, textBoxSampleRate_PreviewTextInput);
             labelSampleRate = new Label { Content = "Sample Rate" };
             labelSampleRateHz = new Label { Content = "Hz" };
@@ -691,7 +691,7 @@ namespace Trisonica
             labelDataOutputRate = new Label { Content = "Output Rate" };
             labelDataOutputRateHz = new Label { Content = "Hz" };
             buttonUpdateSampleRateAverageSize = CreateButton("Update", buttonUpdateSampleRateAverageSize_Click);
-            AddGroup(page, groupBox,
+            AddGroup(page, groupBoxSampleRate,
                 labelSampleRate, textBoxSampleRate, labelSampleRateHz,
                 labelAverageSize, textBoxAverageSize,
                 labelDataOutputRate, textBoxDataOutputRate, labelDataOutputRateHz,

@@ -656,22 +656,22 @@ namespace Trisonica
 
         private void textBoxCalTemp_PreviewTextInput(object sender, TextCompositionEventArgs e)
         {
-            e.Handled = ValidFloat(e.Text);
+            e.Handled = InvalidFloat(e.Text);
         }
 
         private void textBoxCalRH_PreviewTextInput(object sender, TextCompositionEventArgs e)
         {
-            e.Handled = ValidFloat(e.Text);
+            e.Handled = InvalidFloat(e.Text);
         }
 
         private void textBoxSettingsCalTemp_PreviewTextInput(object sender, TextCompositionEventArgs e)
         {
-            e.Handled = ValidFloat(e.Text);
+            e.Handled = InvalidFloat(e.Text);
         }
 
         private void textBoxSettingsCalRH_PreviewTextInput(object sender, TextCompositionEventArgs e)
         {
-            e.Handled = ValidFloat(e.Text);
+            e.Handled = InvalidFloat(e.Text);
         }
 
         private void ButtonLogData_Click(object sender, RoutedEventArgs e)
@@ -687,16 +687,16 @@ namespace Trisonica
             else
             {
                 // start logging data
-                WinForms.SaveFileDialog f = new WinForms.SaveFileDialog();
-                f.Filter = "Text Files|*.txt";
-                f.Title = "Data Log File";
-                f.OverwritePrompt = true;
-                f.AddExtension = true;
-                WinForms.DialogResult r = f.ShowDialog();
+                WinForms.SaveFileDialog saveFileDialog = new WinForms.SaveFileDialog();
+                saveFileDialog.Filter = "Text Files|*.txt";
+                saveFileDialog.Title = "Data Log File";
+                saveFileDialog.OverwritePrompt = true;
+                saveFileDialog.AddExtension = true;
+                WinForms.DialogResult result = saveFileDialog.ShowDialog();
 
-                if (r == WinForms.DialogResult.OK)
+                if (result == WinForms.DialogResult.OK)
                 {
-                    OpenLogFile(f.FileName);
+                    OpenLogFile(saveFileDialog.FileName);
                     if ((LogFileStream == null) || !LogFileStream.CanWrite)
                         return;
                     LoggingActive = true;

@@ -460,7 +460,7 @@ namespace Trisonica
         //==========================================================================================================================
         private void textBoxHighTemp_PreviewTextInput (object sender, System.Windows.Input.TextCompositionEventArgs e)
             {
-            e.Handled = ValidFloat (e.Text);
+            e.Handled = InvalidFloat (e.Text);
             }
 
         //==========================================================================================================================
@@ -480,7 +480,7 @@ namespace Trisonica
         //==========================================================================================================================
         private void textBoxLowTemp_PreviewTextInput (object sender, System.Windows.Input.TextCompositionEventArgs e)
             {
-            e.Handled = ValidFloat (e.Text);
+            e.Handled = InvalidFloat (e.Text);
             }
 
         #endregion

@@ -127,12 +127,12 @@ namespace Trisonica
             progressBarCalibrate.Visibility = System.Windows.Visibility.Visible;
             labelProgressCalibrate.Visibility = System.Windows.Visibility.Visible;
 
-            var thread = new BackgroundWorker();
-            thread.WorkerReportsProgress = true;
-            thread.DoWork += TriSonicaCalibrate_DoWork;
-            thread.ProgressChanged += TriSonicaCalibrate_ProgressChanged;
-            thread.RunWorkerCompleted += TriSonicaCalibrate_RunWorkerCompleted;
-            thread.RunWorkerAsync(new object[] { Temp, RH });
+            var worker = new BackgroundWorker();
+            worker.WorkerReportsProgress = true;
+            worker.DoWork += TriSonicaCalibrate_DoWork;
+            worker.ProgressChanged += TriSonicaCalibrate_ProgressChanged;
+            worker.RunWorkerCompleted += TriSonicaCalibrate_RunWorkerCompleted;
+            worker.RunWorkerAsync(new object[] { Temp, RH });
         }
 
         // Both Calibrate buttons (Settings and Factory tabs): the two tabs' boxes mirror each other

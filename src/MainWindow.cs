@@ -130,19 +130,19 @@ namespace Trisonica
 
         }
 
-        private Boolean ValidFloat(String Text)
+        private Boolean InvalidFloat(String Text)
         {
             Regex regex = new Regex("[^0-9.-]+");
             return regex.IsMatch(Text);
         }
 
-        private Boolean ValidInteger(String Text)
+        private Boolean InvalidInteger(String Text)
         {
             Regex regex = new Regex("[^0-9-]+");
             return regex.IsMatch(Text);
         }
 
-        private Boolean ValidUInteger(String Text)
+        private Boolean InvalidUInteger(String Text)
         {
             Regex regex = new Regex("[^0-9]");
             return regex.IsMatch(Text);
