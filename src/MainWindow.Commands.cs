@@ -430,7 +430,7 @@ namespace Trisonica
             {
                 CloseTerminalWindowSerialPort();
                 string Port = Port_comboBox.SelectedItem.ToString();
-                int Baud = Convert.ToInt32(Baud_comboBox.Text.ToString());
+                int Baud = Convert.ToInt32(Baud_comboBox.Text);
                 Parity p;
                 switch (Parity_comboBox.SelectedIndex)
                 {

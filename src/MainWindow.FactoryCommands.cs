@@ -113,7 +113,7 @@ namespace Trisonica
             Debug.WriteLine("decimals W 2");
 
             worker.ReportProgress(47, "Writing Parameters Before Reset");
-            SendCommand("{nvwrite}", 5000, (Delay * 4));
+            SendCommand("{nvwrite}", 5000, Delay * 4);
             Debug.WriteLine("nvwrite");
 
             Thread.Sleep(2000);
@@ -200,7 +200,7 @@ namespace Trisonica
             Debug.WriteLine("factory disable");
 
             worker.ReportProgress(90, "Writing Parameters");
-            SendCommand("{nvwrite}", 5000, (5000));
+            SendCommand("{nvwrite}", 5000, 5000);
             Debug.WriteLine("nvwrite");
 
             worker.ReportProgress(100, "Finished");
@@ -278,7 +278,7 @@ namespace Trisonica
             Debug.WriteLine("factory disable");
 
             worker.ReportProgress(90, "Writing Parameters");
-            SendCommand("{nvwrite}", 5000, (Delay));
+            SendCommand("{nvwrite}", 5000, Delay);
             Debug.WriteLine("nvwrite");
 
             worker.ReportProgress(100, "Finished");
@@ -773,7 +773,7 @@ namespace Trisonica
             foreach (var item in sampleTokens)
             {
                 string[] datatokens = item.Split(delimiterChars, System.StringSplitOptions.RemoveEmptyEntries);
-                if (datatokens.Length == (9))
+                if (datatokens.Length == 9)
                 {
                     int samplenumber = Convert.ToInt32(datatokens[0]);
                     for (int i = 0; i < 8; i++)

@@ -130,11 +130,6 @@ namespace Trisonica
             Input = "{" + Input + "}";
             JObject json = JObject.Parse(Input);
             IEnumerable<JProperty> properties = json.Value<JObject>(Name).Properties();
-            Dictionary<string, string> values = properties.ToDictionary
-            (
-                k => k.Name,
-                v => v.Value.ToString()
-            );
 
             foreach (JProperty prop in properties)
             {
@@ -165,11 +160,6 @@ namespace Trisonica
             Input = "{" + Input + "}";
             JObject json = JObject.Parse(Input);
             IEnumerable<JProperty> properties = json.Value<JObject>("Display").Properties();
-            Dictionary<string, string> values = properties.ToDictionary
-            (
-                k => k.Name,
-                v => v.Value.ToString()
-            );
 
             foreach (JProperty prop in properties)
             {
@@ -426,11 +416,6 @@ namespace Trisonica
             Input = "{" + Input + "}";
             JObject json = JObject.Parse(Input);
             IEnumerable<JProperty> properties = json.Value<JObject>("Probe").Properties();
-            Dictionary<string, string> values = properties.ToDictionary
-            (
-                k => k.Name,
-                v => v.Value.ToString()
-            );
 
             foreach (JProperty prop in properties)
             {
@@ -492,11 +477,6 @@ namespace Trisonica
             {
                 JObject json = JObject.Parse(Response);
                 IEnumerable<JProperty> properties = json.Value<JObject>("Settings").Properties();
-                Dictionary<string, string> values = properties.ToDictionary
-                (
-                    k => k.Name,
-                    v => v.Value.ToString()
-                );
                 foreach (JProperty prop in properties)
                 {
                     switch(prop.Name)

@@ -154,7 +154,7 @@ namespace Trisonica
                 int v1 = Convert.ToInt32 (Words[Index++]);
                 int v2 = Convert.ToInt32 (Words[Index++]);
                 int v3 = Convert.ToInt32 (Words[Index++]);
-                TriSonicaVersion = (double) v1 + (double) v2 / 10.0 + (double) v3 / 100.0;
+                TriSonicaVersion = v1 + v2 / 10.0 + v3 / 100.0;
 
                 if (TriSonicaVersion >= 1.2)
                     {

@@ -459,7 +459,7 @@ namespace Trisonica
                     break;
 
                 case "AverageSize":
-                    textBoxAverageSize.Text = Token[1].ToString();
+                    textBoxAverageSize.Text = Token[1];
                     textBoxDataOutputRate.Text = (Convert.ToDouble(textBoxSampleRate.Text) / Convert.ToDouble(textBoxAverageSize.Text)).ToString();
                     textBoxSettingsOutputRate.Text = textBoxDataOutputRate.Text;
                     break;

@@ -282,8 +282,7 @@ namespace Trisonica
         public JSON_Parse(string Input)
         {
             var chars = Input.Where(c => !char.IsWhiteSpace(c)).ToArray();
-            var T = new string(chars);
-            S = T;
+            S = new string(chars);
         }
 
         // Remove all of the opening brace in the command field and record the level - to

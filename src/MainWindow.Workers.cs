@@ -118,11 +118,6 @@ namespace Trisonica
 
         void TriSonicaCalibrate(double Temp, double RH)
         {
-            CalibrationDataStruct calibrateData;
-
-            calibrateData.T = Temp;
-            calibrateData.RH = RH;
-
             progressBarCalibrate.IsEnabled = true;
             progressBarCalibrate.Visibility = System.Windows.Visibility.Visible;
             labelProgressCalibrate.Visibility = System.Windows.Visibility.Visible;

@@ -44,7 +44,7 @@ namespace Trisonica
 
         bool SettingCommandActive = false;
 
-        private Double TriSonicaVersion = (Double)0.0;
+        private Double TriSonicaVersion = 0.0;
 
         private OperatingModeEnum OperatingMode = OperatingModeEnum.User;
 
