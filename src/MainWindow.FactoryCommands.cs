@@ -736,7 +736,7 @@ namespace Trisonica
 
         private void InitializeRawSignalsTab()
         {
-            for (int i = 0; i < 8; i++)
+            for (int i = 0; i < NumberOfSonicChannels; i++)
             {
                 SonicRawData[i] = new int[SonicRawDataSize];
             }
@@ -776,7 +776,7 @@ namespace Trisonica
                 if (datatokens.Length == 9)
                 {
                     int samplenumber = Convert.ToInt32(datatokens[0]);
-                    for (int i = 0; i < 8; i++)
+                    for (int i = 0; i < NumberOfSonicChannels; i++)
                     {
                         SonicRawData[i][samplenumber] = Convert.ToInt32(datatokens[i + 1]);
                     }
@@ -792,7 +792,7 @@ namespace Trisonica
 
         public void ClearRawSonicData()
         {
-            for (int i = 0; i < 8; i++)
+            for (int i = 0; i < NumberOfSonicChannels; i++)
             {
                 RawSignalChart.Series[i].Points.Clear();
             }

@@ -490,7 +490,7 @@ namespace Trisonica
         private void InitializeFilteredSignalsTab ()
             {
             // initialize the data buffer with some values
-            for (int i = 0; i < 8; i++)
+            for (int i = 0; i < NumberOfSonicChannels; i++)
                 {
                 SonicFilteredData[i] = new double[SonicProcessedDataSize];
                 SonicEnvelopeData[i] = new double[SonicProcessedDataSize];
@@ -548,7 +548,7 @@ namespace Trisonica
                 if (datatokens.Length == 9)
                     {
                     int samplenumber = Convert.ToInt32 (datatokens[0]);
-                    for (int i = 0; i < 8; i++)
+                    for (int i = 0; i < NumberOfSonicChannels; i++)
                         {
                         Data[i][samplenumber] = Convert.ToDouble (datatokens[i + 1]);
                         }
@@ -733,11 +733,11 @@ namespace Trisonica
             for (int i = 0; i < SonicProcessedDataSize; i++)
                 {
                 buffer.Append (i);
-                for (int j = 0; j < 8; j++)
+                for (int j = 0; j < NumberOfSonicChannels; j++)
                     {
                     buffer.Append ("\t").Append (SonicFilteredData[j][i]);
                     }
-                for (int j = 0; j < 8; j++)
+                for (int j = 0; j < NumberOfSonicChannels; j++)
                     {
                     buffer.Append ("\t").Append (SonicEnvelopeData[j][i]);
                     }

@@ -225,7 +225,6 @@ namespace Trisonica
             {
                 this.initialValue = (ushort)initialValue;
 
-                ushort poly = 0x1021;
                 UInt16 temp, a;
                 for (UInt16 i = 0; i < table.Length; ++i)
                 {

@@ -26,14 +26,14 @@ namespace Trisonica
 
         private bool FirstEOLFound = false;
 
-        private Double[][] SonicFilteredData = new Double[8][];
-        private Double[][] SonicEnvelopeData = new Double[8][];
+        private Double[][] SonicFilteredData = new Double[NumberOfSonicChannels][];
+        private Double[][] SonicEnvelopeData = new Double[NumberOfSonicChannels][];
 
         private CalibrationProtocolLock_Enum CalibrationProtocolLock = CalibrationProtocolLock_Enum.Unlocked;
 
         public int CommandProcessingComplete = 0;
 
-        private int[][] SonicRawData = new int[8][];
+        private int[][] SonicRawData = new int[NumberOfSonicChannels][];
 
         private bool LoggingActive = false;
 
