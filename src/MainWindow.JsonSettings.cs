@@ -46,19 +46,19 @@ namespace Trisonica
             {
 
                 case FileTransferProgressState.Starting:
-                    TriSonicaBackgroundWorker.ReportProgress(0, "Sending:" + e.FileName);
+                    TriSonicaFileUpdateBackgroundWorker.ReportProgress(0, "Sending:" + e.FileName);
                     break;
 
                 case FileTransferProgressState.Transferring:
-                    TriSonicaBackgroundWorker.ReportProgress(Convert.ToInt32(e.ProgressPercentage), e.FileName + " : " + e.ProgressPercentage.ToString("F0") + "%");
+                    TriSonicaFileUpdateBackgroundWorker.ReportProgress(Convert.ToInt32(e.ProgressPercentage), e.FileName + " : " + e.ProgressPercentage.ToString("F0") + "%");
                     break;
 
                 case FileTransferProgressState.Completing:
-                    TriSonicaBackgroundWorker.ReportProgress(100, e.FileName + " : " + e.ProgressPercentage.ToString("F0") + "%");
+                    TriSonicaFileUpdateBackgroundWorker.ReportProgress(100, e.FileName + " : " + e.ProgressPercentage.ToString("F0") + "%");
                     break;
 
                 case FileTransferProgressState.Completed:
-                    TriSonicaBackgroundWorker.ReportProgress(100, "Transfer Complete:" + e.FileName);
+                    TriSonicaFileUpdateBackgroundWorker.ReportProgress(100, "Transfer Complete:" + e.FileName);
                     Thread.Sleep(500);
                     break;
 

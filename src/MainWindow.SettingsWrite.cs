@@ -989,20 +989,20 @@ namespace Trisonica
                     if (serialPort.ReadByte() != 'C')
                         return false;
 
-                    int count2;
+                    int bytesRead;
                     do
                     {
-                        count2 = fileStream.Read(data, 0, 1024);
+                        bytesRead = fileStream.Read(data, 0, 1024);
 
-                        if (count2 == 0)
+                        if (bytesRead == 0)
                         {
                             // end of read 
                             break;
                         }
 
-                        if (count2 != 1024)
+                        if (bytesRead != 1024)
                         {
-                            for (int i = count2; i < 1024; i++)
+                            for (int i = bytesRead; i < 1024; i++)
                                 data[i] = 0;
                         }
 
@@ -1021,7 +1021,7 @@ namespace Trisonica
                                 return false;
                             }
 
-                    } while (1024 == count2); // while not end of file 
+                    } while (1024 == bytesRead); // while not end of file 
 
                     serialPort.Write(new byte[] { 0x04 }, 0, 1); // END OF TRANSMISSION
                            

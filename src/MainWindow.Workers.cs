@@ -163,7 +163,7 @@ namespace Trisonica
         private void TriSonicaFileUpdate_DoWork(object sender, System.ComponentModel.DoWorkEventArgs e)
         {
             TransferError = false;
-            TriSonicaBackgroundWorker = sender as BackgroundWorker;
+            TriSonicaFileUpdateBackgroundWorker = sender as BackgroundWorker;
 
             DisableTerminalAutomaticProcessing();
 
@@ -190,7 +190,7 @@ namespace Trisonica
 
             terminalControl.Transfers.BlockSize = FileTransferBlockSize.Size1024;
 
-            TriSonicaBackgroundWorker.ReportProgress(0, "Beginning Transfer");
+            TriSonicaFileUpdateBackgroundWorker.ReportProgress(0, "Beginning Transfer");
             using (var fileSender = terminalControl.Transfers.StartSender())
             {
                 try
@@ -203,22 +203,22 @@ namespace Trisonica
                     switch (terminalException.Status)
                     {
                         case TerminalExceptionStatus.OperationFailure:
-                            TriSonicaBackgroundWorker.ReportProgress(-1, "Operation Failure");
+                            TriSonicaFileUpdateBackgroundWorker.ReportProgress(-1, "Operation Failure");
                             break;
                         case TerminalExceptionStatus.ProcessingError:
-                            TriSonicaBackgroundWorker.ReportProgress(-2, "Processing Error");
+                            TriSonicaFileUpdateBackgroundWorker.ReportProgress(-2, "Processing Error");
                             break;
                         case TerminalExceptionStatus.ReceivingError:
-                            TriSonicaBackgroundWorker.ReportProgress(-3, "Receiving Error");
+                            TriSonicaFileUpdateBackgroundWorker.ReportProgress(-3, "Receiving Error");
                             break;
                         case TerminalExceptionStatus.Timeout:
-                            TriSonicaBackgroundWorker.ReportProgress(-4, "Timeout");
+                            TriSonicaFileUpdateBackgroundWorker.ReportProgress(-4, "Timeout");
                             break;
                         case TerminalExceptionStatus.UnclassifiableError:
-                            TriSonicaBackgroundWorker.ReportProgress(-5, "UnclassifiableError");
+                            TriSonicaFileUpdateBackgroundWorker.ReportProgress(-5, "UnclassifiableError");
                             break;
                         default:
-                            TriSonicaBackgroundWorker.ReportProgress(-6, "Unknown Error");
+                            TriSonicaFileUpdateBackgroundWorker.ReportProgress(-6, "Unknown Error");
                             break;
                     }
                     terminalControl.Scripting.Send("aaa");
@@ -233,22 +233,22 @@ namespace Trisonica
                     switch (terminalException.Status)
                     {
                         case TerminalExceptionStatus.OperationFailure:
-                            TriSonicaBackgroundWorker.ReportProgress(-1, "Finished : Operation Failure");
+                            TriSonicaFileUpdateBackgroundWorker.ReportProgress(-1, "Finished : Operation Failure");
                             break;
                         case TerminalExceptionStatus.ProcessingError:
-                            TriSonicaBackgroundWorker.ReportProgress(-2, "Finished : Processing Error");
+                            TriSonicaFileUpdateBackgroundWorker.ReportProgress(-2, "Finished : Processing Error");
                             break;
                         case TerminalExceptionStatus.ReceivingError:
-                            TriSonicaBackgroundWorker.ReportProgress(-3, "Finished : Receiving Error");
+                            TriSonicaFileUpdateBackgroundWorker.ReportProgress(-3, "Finished : Receiving Error");
                             break;
                         case TerminalExceptionStatus.Timeout:
-                            TriSonicaBackgroundWorker.ReportProgress(-4, "Finished : Timeout");
+                            TriSonicaFileUpdateBackgroundWorker.ReportProgress(-4, "Finished : Timeout");
                             break;
                         case TerminalExceptionStatus.UnclassifiableError:
-                            TriSonicaBackgroundWorker.ReportProgress(-5, "Finished : UnclassifiableError");
+                            TriSonicaFileUpdateBackgroundWorker.ReportProgress(-5, "Finished : UnclassifiableError");
                             break;
                         default:
-                            TriSonicaBackgroundWorker.ReportProgress(-6, "Finished : Unknown Error");
+                            TriSonicaFileUpdateBackgroundWorker.ReportProgress(-6, "Finished : Unknown Error");
                             break;
                     }
                 }
@@ -256,7 +256,7 @@ namespace Trisonica
             if (TransferError == false)
             {
                 System.Threading.Thread.Sleep(500);
-                TriSonicaBackgroundWorker.ReportProgress(100, "Updating Parameters");
+                TriSonicaFileUpdateBackgroundWorker.ReportProgress(100, "Updating Parameters");
             }
 
             EnableTerminalAutomaticProcessing();

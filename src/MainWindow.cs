@@ -18,7 +18,7 @@ namespace Trisonica
     public partial class MainWindow : Window
     {
         public System.ComponentModel.BackgroundWorker TriSonicaCalibrateBackgroundWorker = null;
-        public System.ComponentModel.BackgroundWorker TriSonicaBackgroundWorker = null;
+        public System.ComponentModel.BackgroundWorker TriSonicaFileUpdateBackgroundWorker = null;
 
         public bool TransferError = false;
 
