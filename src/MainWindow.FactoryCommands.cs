@@ -12,7 +12,6 @@ using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Forms;
-using Trisonica;
 
 namespace Trisonica
 {

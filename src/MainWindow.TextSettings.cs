@@ -4,7 +4,6 @@ using System.Windows.Forms.DataVisualization.Charting;
 using System.Windows.Interop;
 using System.Collections.Generic;
 using System.Windows.Threading;
-using Trisonica;
 
 namespace Trisonica
 {
@@ -676,4 +675,4 @@ namespace Trisonica
         }
 
     }
-} //namespace TriSonica
+} //namespace Trisonica
