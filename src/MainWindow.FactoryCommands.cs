@@ -185,7 +185,7 @@ namespace Trisonica
 
                     case CalibrationProtocolLock_Enum.EIA_485:
                         SendCommand("{protocollock 485}");
-                        Debug.WriteLine("protocollock 486");
+                        Debug.WriteLine("protocollock 485");
                         break;
 
                     default:
@@ -263,7 +263,7 @@ namespace Trisonica
 
                     case CalibrationProtocolLock_Enum.EIA_485:
                         SendCommand("{protocollock 485}");
-                        Debug.WriteLine("protocollock 486");
+                        Debug.WriteLine("protocollock 485");
                         break;
 
                     default:
