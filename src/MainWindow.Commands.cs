@@ -65,7 +65,7 @@ namespace Trisonica
                 string line = received_data.Substring(0, eol);
                 if(LoggingActive)
                 {
-                    LogFileStream.WriteAsync(ASCIIEncoding.ASCII.GetBytes(line),0,line.Length);
+                    LogFileStream.WriteAsync(ASCIIEncoding.ASCII.GetBytes(line + "\n"),0,line.Length + 1);
                 }
                 if ( CalibrationInProgress)
                 {
@@ -1112,7 +1112,7 @@ namespace Trisonica
                     SendCommand("{show TrueHead}");
                 }
             }
-                SonicData.Compass_Heading.Present = true;
+                SonicData.Compass_TrueHeading.Present = true;
         }
 
         private void checkBoxTrueHeading_Unchecked(object sender, RoutedEventArgs e)
@@ -1124,7 +1124,7 @@ namespace Trisonica
                     SendCommand("{hide TrueHead}");
                 }
             }
-                SonicData.Compass_Heading.Present = false;
+                SonicData.Compass_TrueHeading.Present = false;
         }
 
         private void checkBoxPathCounts_Checked(object sender, RoutedEventArgs e)

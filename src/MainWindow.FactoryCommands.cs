@@ -578,6 +578,7 @@ namespace Trisonica
             SonicData.Compass_Y.Present = false;
             SonicData.Compass_Z.Present = false;
             SonicData.Compass_Heading.Present = false;
+            SonicData.Compass_TrueHeading.Present = false;
 
             for (int i = 0; i < 8; i++)
             {

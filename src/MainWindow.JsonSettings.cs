@@ -472,10 +472,21 @@ namespace Trisonica
             if(Response == "")
             {
                 System.Windows.Forms.MessageBox.Show("TriSonica did not respond to commands. Check the connections.", "Connection Error", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Hand);
+                SettingCommandActive = false;
             }
             else
             {
-                JObject json = JObject.Parse(Response);
+                JObject json;
+                try
+                {
+                    json = JObject.Parse(Response);
+                }
+                catch (JsonReaderException)
+                {
+                    SettingCommandActive = false;
+                    System.Windows.MessageBox.Show("TriSonica's settings could not be read.", "Settings Error", MessageBoxButton.OK, MessageBoxImage.Error);
+                    return;
+                }
                 IEnumerable<JProperty> properties = json.Value<JObject>("Settings").Properties();
                 foreach (JProperty prop in properties)
                 {

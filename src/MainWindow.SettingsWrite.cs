@@ -1046,10 +1046,11 @@ namespace Trisonica
             finally
             {
                 fileStream.Close();
-            }
 
-            // Hide Progress Bar
-            progressBarProgramUpdate.Visibility = System.Windows.Visibility.Hidden;
+                // Hide Progress Bar
+                progressBarProgramUpdate.Visibility = System.Windows.Visibility.Hidden;
+                progressBarProgramUpdate.IsEnabled = false;
+            }
 
             Console.WriteLine("File transfer is succesful");
 

@@ -656,11 +656,13 @@ namespace Trisonica
                 checkBoxMagneticY.IsChecked = false;
                 checkBoxMagneticZ.IsChecked = false;
                 checkBoxHeading.IsChecked = false;
+                checkBoxTrueHeading.IsChecked = false;
                 checkBoxTaggedMagneticT.IsChecked = false;
                 checkBoxTaggedMagneticX.IsChecked = false;
                 checkBoxTaggedMagneticY.IsChecked = false;
                 checkBoxTaggedMagneticZ.IsChecked = false;
                 checkBoxTaggedHeading.IsChecked = false;
+                checkBoxTaggedTrueHeading.IsChecked = false;
             }
             SettingCommandActive = false;
             sendVersionCommand();

@@ -52,6 +52,7 @@ namespace Trisonica
             public structSonicValue Compass_Y;
             public structSonicValue Compass_Z;
             public structSonicValue Compass_Heading;        // deg - decl
+            public structSonicValue Compass_TrueHeading;    // deg
             public structSonicValue[] Count;                // 1-3
             public structSonicValue[] Move;                 // 1-3 (scaled by Distance)
 
@@ -90,22 +91,22 @@ namespace Trisonica
         }
         public class Display_Params
         {
-            private Display_Param_Settings PrimarySettings { get; set; }
-            private Display_Param_Settings SecondarySettings { get; set; }
+            public Display_Param_Settings PrimarySettings { get; set; }
+            public Display_Param_Settings SecondarySettings { get; set; }
         }
 
         public class Instrument_Settings
         {
             public string Version { get; set; }
             public string MenuMode { get; set; }
-            private Display_Params Display { get; set; }
+            public Display_Params Display { get; set; }
 
         }
 
         public class JSON_SettingsResponse
         {
             // max 32 characters
-            private Instrument_Settings Settings { get; set; }
+            public Instrument_Settings Settings { get; set; }
         }
 
         //------------------------------------------------

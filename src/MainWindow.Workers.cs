@@ -109,7 +109,15 @@ namespace Trisonica
 
         private void TriSonicaCalibrate_RunWorkerCompleted(object sender, System.ComponentModel.RunWorkerCompletedEventArgs e)
         {
-            UpdateSettings();
+            if (e.Error != null)
+            {
+                CalibrationInProgress = false;
+                System.Windows.MessageBox.Show("Calibration failed: " + e.Error.Message, "Calibration Error", MessageBoxButton.OK, MessageBoxImage.Error);
+            }
+            else
+            {
+                UpdateSettings();
+            }
 
             progressBarCalibrate.IsEnabled = false;
             progressBarCalibrate.Visibility = System.Windows.Visibility.Hidden;
